@@ -10,6 +10,7 @@ string strFileName = args[1];
 Console.WriteLine("Connection present: " + InternetConnection.IsPresent());
 Console.WriteLine("Latest version: " + CheckSwVersion.GetLatestVersion(strServer + "version.php", "SyvoTro"));
 Console.WriteLine("Form POST: " + new CHttpForm(strServer + "version.php").SendPostRequest("swname=SyvoTro"));
+Console.Write("File upload: " + new CHttpForm(strServer + "upload.php").SendPostFile(strFileName));
 Console.Write("Webcam upload: " + new CHttpForm().strSendWebcam("000000", strFileName));
 string strPageFile = Path.GetTempFileName();
 DownloadManager.DownloadPage(strServer, strPageFile);

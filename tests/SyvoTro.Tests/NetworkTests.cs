@@ -42,6 +42,18 @@ namespace SyvoTro.Tests
 		}
 
 		[Fact]
+		public void SendPostFileArrivesByteForByte()
+		{
+			string strFileName = Path.Combine(Path.GetTempPath(), "syvotro-upload.bin");
+			byte[] bData = new byte[70000];
+			new Random(1).NextBytes(bData);
+			File.WriteAllBytes(strFileName, bData);
+
+			Assert.Equal("syvotro-upload.bin 70000\n", new CHttpForm(strServer + "upload.php").SendPostFile(strFileName));
+			Assert.Equal(bData, File.ReadAllBytes(Path.Combine(WebServer.strUploadsDir, "syvotro-upload.bin")));
+		}
+
+		[Fact]
 		public void SendWebcamPostsTheFileToTheWebcamScript()
 		{
 			string strFileName = Path.Combine(Path.GetTempPath(), "syvotro-webcam.xml");

@@ -52,6 +52,18 @@ namespace SyvoTro.Network
 		/// <returns>A sting wich contains the output of the process or an exception message, if fails</returns>
 		public string SendPostRequest(string strUrl, string strParams)
 		{
+			return SendPostRequest(strUrl, "application/x-www-form-urlencoded", System.Text.Encoding.ASCII.GetBytes(strParams));
+		}
+
+		/// <summary>
+		/// Performs an HTTP POST request
+		/// </summary>
+		/// <param name="strUrl">The url where to send the request</param>
+		/// <param name="strContentType">The content type of the data</param>
+		/// <param name="bytes">The data to send</param>
+		/// <returns>A sting wich contains the output of the process or an exception message, if fails</returns>
+		private string SendPostRequest(string strUrl, string strContentType, byte[] bytes)
+		{
 			StreamReader objResponse = null;
 
 			HttpWebRequest objRequest = null;
@@ -61,12 +73,11 @@ namespace SyvoTro.Network
 			{
 				objRequest = (HttpWebRequest) HttpWebRequest.Create(strUrl);
 				objRequest.Method = "POST";
-				objRequest.ContentType = "application/x-www-form-urlencoded";
-				byte[] bytes = System.Text.Encoding.ASCII.GetBytes(strParams);
-				objRequest.ContentLength = strParams.Length;
+				objRequest.ContentType = strContentType;
+				objRequest.ContentLength = bytes.Length;
 				objRequest.Timeout = 10000;
 				Stream objStream = objRequest.GetRequestStream();	
-				objStream.Write(bytes, 0, strParams.Length);
+				objStream.Write(bytes, 0, bytes.Length);
 				objStream.Close();
 				
 	            objResp = (HttpWebResponse) objRequest.GetResponse();
@@ -98,7 +109,15 @@ namespace SyvoTro.Network
 		/// <returns>An output string wich contains server side result's</returns>
 		public string SendPostFile(string strFileName)
 		{
-			return string.Empty;
+			FileStream objFileStream = new FileStream(strFileName, FileMode.Open, FileAccess.Read);
+			try
+			{
+				return SendPostStream(_strUrl, objFileStream, strFileName);
+			}
+			finally
+			{
+				objFileStream.Close();
+			}
 		}
 
 		/// <summary>
@@ -110,7 +129,16 @@ namespace SyvoTro.Network
 		/// <returns>An output string wich contains server side result's</returns>
 		public string SendPostStream(string strUrl, Stream objStream, string strFileName)
 		{
-			return string.Empty;
+			const string BOUNDARY = "------------ThIs_Is_tHe_bouNdaRY_$";
+			const string RETURN = "\r\n";
+
+			MemoryStream objMemStream = new MemoryStream();
+			byte[] bHeader = Encoding.ASCII.GetBytes(BOUNDARY + RETURN + "Content-Disposition: form-data; name=\"file\"; filename=\"" + Path.GetFileName(strFileName) + "\"" + RETURN + RETURN);
+			objMemStream.Write(bHeader, 0, bHeader.Length);
+			objStream.CopyTo(objMemStream);
+			byte[] bEnding = Encoding.ASCII.GetBytes(RETURN + BOUNDARY + "--");
+			objMemStream.Write(bEnding, 0, bEnding.Length);
+			return SendPostRequest(strUrl, "multipart/form-data; boundary=" + BOUNDARY.Substring(2), objMemStream.ToArray());
 		}
 
 		/// <summary>
