@@ -166,7 +166,7 @@ namespace SyvoTro.Network
 				//Open the file stream
 				FileStream objFileStream = new FileStream(strFileName, FileMode.Open, FileAccess.Read);
 				byte[] bData = new byte[objFileStream.Length];
-				objFileStream.Read(bData, 0, (int) objFileStream.Length);
+				objFileStream.Read(bData, 0, bData.Length);
 				objFileStream.Close();
 				// Write the first bounday
 				writer.Write(Encoding.ASCII.GetBytes(BOUNDARY + RETURN));

@@ -27,7 +27,7 @@ namespace SyvoTro.Network
 				FileStream objFilestream = new FileStream(strDestFileName, FileMode.Create, FileAccess.Write);					
 
 				int bytesSize = 0;
-				while ((bytesSize = objResponse.GetResponseStream().Read(Buffer,0,4096)) > 0)
+				while ((bytesSize = objResponse.GetResponseStream().Read(Buffer,0,Buffer.Length)) > 0)
 				{
 					objFilestream.Write(Buffer, 0, bytesSize);
 				}
